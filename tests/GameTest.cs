@@ -59,7 +59,18 @@ public abstract class GameTest : IDisposable
 	{
 		PlayerPrefs.SetInt(SharedData.showTutorial, 1);
 		Press(playButton);
-		Wait(5.1f);
+		Wait(6.1f);
+	}
+
+	/// <summary>Taps the lowest candy four times a second.</summary>
+	protected void KeepTapping(float seconds)
+	{
+		for (float t = 0; t < seconds; t += 0.25f)
+		{
+			if (Candies().Length > 0)
+				scene.Tap("Candy");
+			Wait(0.25f);
+		}
 	}
 
 	/// <summary>Lets the candies fall untouched until the game-over popup has opened.</summary>
