@@ -54,7 +54,7 @@ public class GiftBoxAnimationScript : MonoBehaviour {
 			PlayerPrefs.SetInt(SharedData.rewardScore,0);
 		}else if(id==1){
 			Debug.Log ("***BEST SCORE***");
-			scoreReward = PlayerPrefs.GetInt(SharedData.bestScoreToBeAddedAfterShare,0);
+			scoreReward = PlayerPrefs.GetInt(SharedData.bestScore,0);
 			RewardText.GetComponent<UnityEngine.UI.Text>().text = "Start from best score";
 			RewardImage.GetComponent<UnityEngine.UI.Image>().sprite = BestScore;
 			DailyRewardImageInGamePlay.GetComponent<UnityEngine.UI.Image>().sprite = BestScore;

@@ -1,0 +1,101 @@
+using System.Linq;
+using UnityEngine;
+using UnityEngine.UI;
+using Xunit;
+
+public class DailyGiftTests : GameTest
+{
+	/// <summary>Seeds Random so that the gift box's next draw of its six tiers gives this one.</summary>
+	static void NextGiftTier(int tier)
+	{
+		int seed = Enumerable.Range(0, 1000).First(s => new System.Random(s).Next(0, 6) == tier);
+		UnityEngine.Random.InitState(seed);
+	}
+
+	[Fact]
+	public void FirstStartGetsAUserIdAndTheGiftPopupWhichStaysShutAfterTheClaim()
+	{
+		WaitForMenu();
+		Assert.Equal(1, PlayerPrefs.GetInt(SharedData.userID));
+		Assert.True(scene.menu.RewardUI.activeSelf);
+		Assert.Contains("Sound: rewardpopup", output.ToString());
+		Press("GiftBox");
+		Wait(2);
+		Assert.False(scene.menu.RewardUI.activeSelf);
+		scene = new Scene(false);
+		WaitForMenu();
+		Assert.Equal(1, PlayerPrefs.GetInt(SharedData.userID));
+		Assert.False(scene.menu.RewardUI.activeSelf);
+	}
+
+	[Fact]
+	public void TappingTheGiftStoresARandomScoreShowsItsIconInTheRoundAndClaimsIt()
+	{
+		WaitForMenu();
+		NextGiftTier(2);
+		Press("GiftBox");
+		Wait(0.5f);
+		int reward = PlayerPrefs.GetInt(SharedData.rewardScore);
+		Assert.InRange(reward, 10, 50);
+		Assert.Equal(0, PlayerPrefs.GetInt(SharedData.rewardLife));
+		Assert.Equal("Start from " + reward, Text("RewardText"));
+		Assert.False(server.IsDailyBonusActive(1));
+		Wait(1);
+		StartRound();
+		Assert.True(scene.game.dailyRewardImage.activeInHierarchy);
+		Assert.Equal("rewardRandomScore", scene.game.dailyRewardImage.GetComponent<Image>().sprite.name);
+		Assert.Equal(reward.ToString(), Text("1.ScoreCount-Text"));
+	}
+
+	[Fact]
+	public void AnExtraLifeAbsorbsOneMissThenTheNextMissEndsTheRound()
+	{
+		WaitForMenu();
+		NextGiftTier(0);
+		Press("GiftBox");
+		Assert.Equal(1, PlayerPrefs.GetInt(SharedData.rewardLife));
+		Wait(1.5f);
+		StartRound();
+		while (!Candies().Any(c => c.GetComponent<Rigidbody2D>().velocity.y == 0))
+			Wait(0.05f);
+		Wait(0.9f);
+		Assert.Empty(Candies());
+		Assert.False(scene.game.dailyRewardImage.activeSelf);
+		Wait(2);
+		Assert.Equal(0, PlayerPrefs.GetInt(SharedData.rewardLife));
+		Assert.NotEmpty(Candies());
+		Assert.False(Panel("gameOverPanel").activeSelf);
+		MissUntilGameOver();
+	}
+
+	[Fact]
+	public void TheBestScoreRewardIsTheNextRoundsStartingScoreOnce()
+	{
+		PlayerPrefs.SetInt(SharedData.bestScore, 25);
+		WaitForMenu();
+		NextGiftTier(1);
+		Press("GiftBox");
+		Assert.Equal(25, PlayerPrefs.GetInt(SharedData.rewardScore));
+		Wait(0.5f);
+		Assert.Equal("Start from best score", Text("RewardText"));
+		Wait(1);
+		StartRound();
+		Assert.Equal("25", Text("1.ScoreCount-Text"));
+		MissUntilGameOver();
+		Press("2.GameOverRetry-Button");
+		Wait(0.1f);
+		Assert.Equal(0, PlayerPrefs.GetInt(SharedData.gameScore));
+	}
+
+	[Fact]
+	public void WithTheServerDownTheMenuStillOpensAndNothingIsSaved()
+	{
+		server.Stop();
+		WaitForMenu();
+		Assert.True(Panel("mainMenuPanel").activeSelf);
+		Assert.False(scene.menu.RewardUI.activeSelf);
+		Assert.Equal(0, PlayerPrefs.GetInt(SharedData.userID));
+		Assert.Equal(0, PlayerPrefs.GetInt(CoreData.defaultAdNetwork));
+		Assert.Contains("GameConfig Not Fetched", output.ToString());
+	}
+}
