@@ -160,6 +160,8 @@ public class ClassicRoundTests : GameTest
 		Assert.Contains(Text("4.LevelUp-Text"), SharedData.levelUpTexts);
 		int score = PlayerPrefs.GetInt(SharedData.gameScore);
 		Assert.True(score > 5);
+		float interval = (float)typeof(GameManager).GetField("difference", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).GetValue(scene.game);
+		Assert.InRange(interval, 0.8f, 0.9f);
 
 		GameObject landed = null;
 		for (int i = 0; i < 40 && landed == null; i++)
