@@ -311,10 +311,9 @@ namespace UnityEngine
 	public static class Time
 	{
 		internal const float frameStep = 1f / 60f;
-		static double scaledTime, realTime;
+		static double scaledTime;
 
 		public static float time { get { return (float)scaledTime; } }
-		public static float unscaledTime { get { return (float)realTime; } }
 		public static float deltaTime;
 		public static float unscaledDeltaTime;
 		public static float fixedDeltaTime = frameStep;
@@ -325,12 +324,11 @@ namespace UnityEngine
 			unscaledDeltaTime = frameStep;
 			deltaTime = frameStep * timeScale;
 			scaledTime += deltaTime;
-			realTime += frameStep;
 		}
 
 		internal static void Reset()
 		{
-			scaledTime = realTime = 0;
+			scaledTime = 0;
 			deltaTime = unscaledDeltaTime = 0;
 			timeScale = 1;
 		}
