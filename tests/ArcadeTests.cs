@@ -10,6 +10,13 @@ public class ArcadeTests : GameTest
 		return Object.Instantiate(scene.game.specialCandies[special], scene.game.generators[column].transform.position, Quaternion.identity);
 	}
 
+	void StartArcadeRoundPastItsTutorial()
+	{
+		PlayerPrefs.SetInt(SharedData.showArcadeTutorial, 1);
+		WaitForMenu();
+		StartRound("2.ArcadePlay-Button");
+	}
+
 	[Fact]
 	public void TheFirstArcadeRoundShowsItsTutorialIgnoresTouchesAndCloseStartsIt()
 	{
@@ -35,9 +42,7 @@ public class ArcadeTests : GameTest
 	[Fact]
 	public void AFreezeCandyHoldsTheRoundUntilTheFrozenCandiesAreTappedAway()
 	{
-		PlayerPrefs.SetInt(SharedData.showArcadeTutorial, 1);
-		WaitForMenu();
-		StartRound("2.ArcadePlay-Button");
+		StartArcadeRoundPastItsTutorial();
 		Wait(1);
 		Drop(1, 0);
 		Wait(0.1f);
@@ -58,9 +63,7 @@ public class ArcadeTests : GameTest
 	[Fact]
 	public void ATimerCandyHalvesTheSpawnTimerAndSpecialCandiesOnTheFloorWakeNobody()
 	{
-		PlayerPrefs.SetInt(SharedData.showArcadeTutorial, 1);
-		WaitForMenu();
-		StartRound("2.ArcadePlay-Button");
+		StartArcadeRoundPastItsTutorial();
 		KeepTapping(4);
 		System.Reflection.FieldInfo timer = typeof(GameManager).GetField("timer", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance);
 		float before = (float)timer.GetValue(scene.game);
@@ -77,9 +80,7 @@ public class ArcadeTests : GameTest
 	[Fact]
 	public void TappingACactusEndsTheRoundUnlessAnExtraLifeAbsorbsIt()
 	{
-		PlayerPrefs.SetInt(SharedData.showArcadeTutorial, 1);
-		WaitForMenu();
-		StartRound("2.ArcadePlay-Button");
+		StartArcadeRoundPastItsTutorial();
 		PlayerPrefs.SetInt(SharedData.rewardLife, 1);
 		KeepTapping(1);
 		Assert.True(scene.Tap(Drop(0, 3).name));

@@ -98,18 +98,15 @@ namespace UnityEngine
 		}
 
 		/// <summary>Calls the method on every MonoBehaviour of an active object, private ones too.</summary>
-		public void SendMessage(string methodName, object value)
-		{
-			if (activeInHierarchy)
-				foreach (MonoBehaviour behaviour in components.OfType<MonoBehaviour>().ToList())
-					Engine.Call(behaviour, methodName, new[] { value });
-		}
+		public void SendMessage(string methodName, object value) { Send(methodName, new[] { value }); }
 
-		public void SendMessage(string methodName)
+		public void SendMessage(string methodName) { Send(methodName, new object[0]); }
+
+		void Send(string methodName, object[] args)
 		{
 			if (activeInHierarchy)
 				foreach (MonoBehaviour behaviour in components.OfType<MonoBehaviour>().ToList())
-					Engine.Call(behaviour, methodName, new object[0]);
+					Engine.Call(behaviour, methodName, args);
 		}
 
 		public static GameObject FindGameObjectWithTag(string tag)
