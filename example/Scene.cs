@@ -148,6 +148,9 @@ public class Scene
 		menu.rateUsPanel = Popup("RateUs-Panel", core, "1.RateUs-Button", () => menu.RateUsPressed(), "2.RateUsBack-Button");
 
 		menu.RewardUI = Make("RewardUI", core, 0, 0, null, false);
+		GameObject lightShine = Make("LightShine-Image", menu.RewardUI.transform);
+		lightShine.AddComponent<Image>();
+		lightShine.AddComponent<LightShineANimationScript>().frames = Sprites("lightShine", 3);
 		GiftBoxAnimationScript gift = null;
 		gift = Button(menu.RewardUI, "GiftBox", b => gift.GetReward()).AddComponent<GiftBoxAnimationScript>();
 		gift.animFrames = Sprites("giftOpen", 3);

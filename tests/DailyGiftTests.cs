@@ -19,9 +19,20 @@ public class DailyGiftTests : GameTest
 		Assert.Equal(1, PlayerPrefs.GetInt(SharedData.userID));
 		Assert.True(scene.menu.RewardUI.activeSelf);
 		Assert.Contains("Sound: rewardpopup", output.ToString());
+		// The light behind the box moves on a frame each 0.15 s, and from the last back to the first.
+		Image light = Find("LightShine-Image").GetComponent<Image>();
+		for (int i = 0; i < 3; i++)
+		{
+			int frame = int.Parse(light.sprite.name.Substring("lightShine".Length));
+			Wait(0.15f);
+			Assert.Equal("lightShine" + (frame % 3 + 1), light.sprite.name);
+		}
 		Press("GiftBox");
-		Wait(2);
+		Wait(1.3f);
 		Assert.False(scene.menu.RewardUI.activeSelf);
+		Sprite shut = light.sprite;
+		Wait(0.7f);
+		Assert.Same(shut, light.sprite);
 		scene = new Scene(false);
 		WaitForMenu();
 		Assert.Equal(1, PlayerPrefs.GetInt(SharedData.userID));
