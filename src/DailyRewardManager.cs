@@ -16,9 +16,7 @@ public class DailyRewardManager : MonoBehaviour {
 	public GameObject DailyRewardUI;
 
 	private void OnEnable () {
-		// Lookup uses the tag "soundManager", lower case, unlike the tag used by the other
-		// scripts.
-		soundManager = GameObject.FindGameObjectWithTag ("soundManager");
+		soundManager = GameObject.FindGameObjectWithTag ("SoundManager");
 		userID = PlayerPrefs.GetInt(CoreData.userID, 0);
 		adNetwork = PlayerPrefs.GetInt (CoreData.defaultAdNetwork, 0);
 	}

@@ -10,7 +10,8 @@ public class LightShineANimationScript : MonoBehaviour {
 
 	// Use this for initialization
 	void OnEnable () {
-		StartCoroutine(ShowAnim());
+		if(frames.Length > 0)
+			StartCoroutine(ShowAnim());
 	}
 	
 	IEnumerator ShowAnim(){

@@ -23,10 +23,10 @@ public class SynciCloudData : MonoBehaviour
     {
         Debug.Log("UserData: " + data.stringValue);
 
-        // Element 0 is the user ID. int.Parse throws on an empty or non-numeric field, and fewer
-        // than four fields throws in the loop.
-        int[] dataArray = data.stringValue.Split(',').Select(str => int.Parse(str)).ToArray();
-        for (int i = 1; i < 4; i++)
+        // Element 0 is the user ID. Empty fields, such as the one SaveToCloud leaves after its
+        // comma when Data is empty, are skipped, and the loop reads only the fields that are there.
+        int[] dataArray = data.stringValue.Split(new[] { ',' }, StringSplitOptions.RemoveEmptyEntries).Select(str => int.Parse(str)).ToArray();
+        for (int i = 1; i < 4 && i < dataArray.Length; i++)
         {
             if (dataArray[i] == 1)
             {

@@ -40,6 +40,28 @@ public class DailyGiftTests : GameTest
 	}
 
 	[Fact]
+	public void ALightShineWithNoFramesLeavesItsImageAlone()
+	{
+		GameObject light = scene.menu.RewardUI.transform.FindChild("LightShine-Image").gameObject;
+		light.GetComponent<LightShineANimationScript>().frames = new Sprite[0];
+		WaitForMenu();
+		Assert.True(light.activeInHierarchy);
+		Assert.Null(light.GetComponent<Image>().sprite);
+	}
+
+	[Fact]
+	public void DailyRewardManagerFindsTheSoundManagerAndClaimsTheBonus()
+	{
+		WaitForMenu();
+		DailyRewardManager daily = new GameObject("DailyRewardManager").AddComponent<DailyRewardManager>();
+		daily.dailyRewardStatusURL = "https://games-api.example/api/games/update_candy_rain_user_daily_bonus_status";
+		daily.UpdateStatusOnServer();
+		Wait(0.5f);
+		Assert.Contains("Sound: success", output.ToString());
+		Assert.False(server.IsDailyBonusActive(1));
+	}
+
+	[Fact]
 	public void TappingTheGiftStoresARandomScoreShowsItsIconInTheRoundAndClaimsIt()
 	{
 		WaitForMenu();

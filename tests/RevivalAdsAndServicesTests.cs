@@ -1,11 +1,24 @@
 using Ads;
 using Billing;
+using System.Linq;
 using UnityEngine;
 using Xunit;
 
 public class RevivalAdsAndServicesTests : GameTest
 {
 	GameObject OverChild(string name) { return scene.menu.gameOverPanel.transform.FindChild(name).gameObject; }
+
+	[Fact]
+	public void WhatSaveToCloudStoresLoadsBack()
+	{
+		PlayerPrefs.SetInt(CoreData.userID, 5);
+		SynciCloudData sync = new GameObject("SynciCloudData").AddComponent<SynciCloudData>();
+		sync.SaveToCloud();
+		string saved = output.ToString().Split('\n').Last(l => l.StartsWith("UserDataForCloud: ")).Substring("UserDataForCloud: ".Length).TrimEnd('\r');
+		Assert.Equal("5,", saved);
+		sync.LoadFromCloud(new iCloudData { stringValue = saved });
+		Assert.Contains("UserData: 5,", output.ToString());
+	}
 
 	[Fact]
 	public void AWatchedVideoRevivesTheRoundOnceWithItsScore()
