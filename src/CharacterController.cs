@@ -195,7 +195,10 @@ public class CharacterController : MonoBehaviour {
 			StopAllCoroutines ();
 			// Scale is reset to 0.1 to undo the growth added by the walk loop.
 			transform.localScale = new Vector2 (0.1f, 0.1f);
-			transform.Rotate (new Vector3 (0, 0, 0));
+			// The walk loop may have been stopped mid-tilt, so the body and its child are set
+			// upright rather than rotated back.
+			transform.eulerAngles = new Vector3 (0, 0, 0);
+			transform.GetChild (0).eulerAngles = new Vector3 (0, 0, 0);
 			transform.GetComponent<SpriteRenderer> ().sortingOrder = 1;
 			transform.GetComponent<SpriteRenderer> ().sprite = originalSprite;
 			transform.position = originalPosition;

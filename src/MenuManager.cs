@@ -88,6 +88,8 @@ public class MenuManager : MonoBehaviour
         rateUsManager = GameObject.FindGameObjectWithTag("RateUsManager");
         userID = PlayerPrefs.GetInt(SharedData.userID, 0);
         showDailyBonusPopup = false;
+        // Known from the start, so a tutorial left before it stores the hand puts it back here.
+        handStartPos = tutorialPanel.transform.FindChild("5.Hand-Image").position;
         ShowSplashScreen();
 		Debug.Log ("Text");
     }
@@ -876,8 +878,8 @@ public class MenuManager : MonoBehaviour
         yield return new WaitForSeconds(1f);
         Vector3 enemyPos = tutorialPanel.transform.FindChild("7.EnemyPosition").position;
         hand.transform.position = enemyPos;
-        // Rotated 165 degrees for part 2. TutorialBackButtonAction rotates it back by -165, so the
-        // two must stay paired.
+        // Rotated 165 degrees for part 2, in the frame that the part-2 sprite goes in.
+        // TutorialBackButtonAction rotates it back by -165 when it finds that sprite.
         hand.transform.Rotate(new Vector3(0f, 0f, 165f));
         GameObject popup = tutorialPanel.transform.FindChild("2.Popup-Image").gameObject;
         GameObject header = tutorialPanel.transform.FindChild("3.Header-Text").gameObject;
@@ -889,7 +891,7 @@ public class MenuManager : MonoBehaviour
         {
             iTween.ScaleTo(tutorialPanel.transform.GetChild(i).gameObject, new Vector3(1f, 1f, 1f), 1f);
         }
-        StartCoroutine(MoveHandUpAndDown(hand));
+        StartCoroutine("MoveHandUpAndDown", hand);
 
         yield return new WaitForSeconds(2f);
         // Child 0 is left out of the earlier scale loops and is only shown 2 s after part 2
@@ -930,7 +932,8 @@ public class MenuManager : MonoBehaviour
         GameObject popup = tutorialPanel.transform.FindChild("2.Popup-Image").gameObject;
         GameObject header = tutorialPanel.transform.FindChild("3.Header-Text").gameObject;
         GameObject description = tutorialPanel.transform.FindChild("6.Description-Text").gameObject;
-        StopCoroutine(MoveHandUpAndDown(hand));
+        StopCoroutine("ShowTutorialPanel");
+        StopCoroutine("MoveHandUpAndDown");
         iTween.StopByName("MoveHandDown");
         iTween.StopByName("MoveHandUp");
         for (int i = 0; i < tutorialPanel.transform.childCount; i++)
@@ -939,7 +942,8 @@ public class MenuManager : MonoBehaviour
         }
         yield return new WaitForSeconds(1f);
         hand.transform.position = handStartPos;
-        hand.transform.Rotate(new Vector3(0f, 0f, -165f));
+        if (popup.GetComponent<Image>().sprite == tutorialPart2Sprite)
+            hand.transform.Rotate(new Vector3(0f, 0f, -165f));
         // Sprite and texts are reset to part 1 so the tutorial can be replayed from the start.
         popup.GetComponent<Image>().sprite = tutorialPart1Sprite;
         header.GetComponent<Text>().text = "TUTORIAL(1/2)";

@@ -96,6 +96,23 @@ public class MenuAndRoundTests : GameTest
 	}
 
 	[Fact]
+	public void TutorialBackInItsFirstPartLeavesTheHandAndTextsAtTheFirstPart()
+	{
+		WaitForMenu();
+		Press("6.Tutorial-Button");
+		Wait(3.1f);
+		Press("0.TutorialBack-Button");
+		Wait(2.5f);
+		Transform panel = scene.menu.tutorialPanel.transform;
+		Assert.False(scene.menu.tutorialPanel.activeSelf);
+		Assert.Equal(0, panel.FindChild("5.Hand-Image").eulerAngles.z);
+		Wait(10);
+		Assert.Equal("TUTORIAL(1/2)", panel.FindChild("3.Header-Text").GetComponent<Text>().text);
+		Assert.Equal(scene.menu.tutorialPart1Sprite, panel.FindChild("2.Popup-Image").GetComponent<Image>().sprite);
+		Assert.Equal(60, panel.FindChild("5.Hand-Image").position.x, 1);
+	}
+
+	[Fact]
 	public void LeaderboardShowsThePostedBestAndMoreGamesOpensItsLink()
 	{
 		WaitForMenu();
@@ -218,6 +235,28 @@ public class ClassicRoundTests : GameTest
 		Assert.False(Panel("gameLayerPanel").activeSelf);
 		Assert.True(Panel("mainMenuPanel").activeSelf);
 		Assert.Empty(Candies());
+	}
+
+	[Fact]
+	public void LeavingARoundFromPauseWhileACharacterRunsStandsItBackUpright()
+	{
+		WaitForMenu();
+		StartRound();
+		GameObject runner = null;
+		for (int i = 0; i < 100 && runner == null; i++)
+		{
+			Wait(0.1f);
+			runner = scene.characters.FirstOrDefault(c => c.GetComponent<SpriteRenderer>().sprite.name == "exclamation");
+		}
+		Wait(1.05f);
+		Assert.NotEqual(0, runner.transform.eulerAngles.z);
+		Press("3.Pause-Button");
+		Wait(1);
+		Press("1.PauseBack-Button");
+		Wait(4);
+		Assert.True(Panel("mainMenuPanel").activeSelf);
+		Assert.Equal(0, runner.transform.eulerAngles.z);
+		Assert.Equal(0, runner.transform.GetChild(0).eulerAngles.z);
 	}
 
 	[Fact]
