@@ -45,7 +45,9 @@ public class LeaderboardManager : MonoBehaviour
 
 	private void InitGameCircle()
 	{
+		AGSClient.ServiceReadyEvent -= serviceReadyHandler;
 		AGSClient.ServiceReadyEvent += serviceReadyHandler;
+		AGSClient.ServiceNotReadyEvent -= serviceNotReadyHandler;
 		AGSClient.ServiceNotReadyEvent += serviceNotReadyHandler;
 
 		bool enableLogging = true;
@@ -105,6 +107,7 @@ public class LeaderboardManager : MonoBehaviour
 	{
 		if (Social.localUser.authenticated)
 		{
+			#if UNITY_ANDROID
 			PlayGamesPlatform.Instance.IncrementAchievement(
 				googlePlayGames_Achievement_1_ID, incrementValue, (bool success) => {
 					if (success) {
@@ -113,6 +116,7 @@ public class LeaderboardManager : MonoBehaviour
 						Debug.Log("LeaderboardManager: Google Play Games Increment achievements failure");
 					}
 				});
+			#endif
 		}
 	}
 
@@ -145,8 +149,10 @@ public class LeaderboardManager : MonoBehaviour
 		{
 			if (isAmazonBuild) {
 				if (IsAmazonSDKReady ()) {
+					AGSLeaderboardsClient.SubmitScoreSucceededEvent -= submitScoreSucceeded;
 					AGSLeaderboardsClient.SubmitScoreSucceededEvent += submitScoreSucceeded;
 
+					AGSLeaderboardsClient.SubmitScoreFailedEvent -= submitScoreFailed;
 					AGSLeaderboardsClient.SubmitScoreFailedEvent += submitScoreFailed;
 
 					AGSLeaderboardsClient.SubmitScore (amazon_Leaderboard_ID, score, 0);
