@@ -1,5 +1,6 @@
 using UnityEngine;
 using System.Collections;
+using System.Text.RegularExpressions;
 
 /// <summary>
 /// Owns the round loop: spawning, touch handling, tutorials, game over and the one-time daily
@@ -199,12 +200,12 @@ public class GameManager : MonoBehaviour {
 			
 			StopCoroutine("CandiesProduction");
 			dailyRewardImage.SetActive(false);
+			// end the game at once, so that touches and landings during the shake are ignored
+			isGameOver = true;
 			// shake the cactus 
 			iTween.ShakePosition(cactus, new Vector3(0.2f,0.2f,0f), 2f);
 			yield return new WaitForSeconds(1f);
 			Destroy(cactus);
-			// end the game
-			isGameOver = true;
 			// revivalStartTimer is recorded but not read in this class.
 			revivalStartTimer=timer;
 			UpdateScoresData();
@@ -419,6 +420,10 @@ public class GameManager : MonoBehaviour {
 	
 	// if the player collided with a candy, alert one character (the one closest to the collision) to look for the candy in shock, and show them the collided candy
 	void AlertCharacters(GameObject droppedCandy){
+		// a candy that lands once the round is over wakes nobody
+		if(isGameOver){
+			return;
+		}
 		// if the player has no reward left
 		if(PlayerPrefs.GetInt(SharedData.rewardLife,0) == 0){
 			dailyRewardImage.SetActive(false);
@@ -442,18 +447,19 @@ public class GameManager : MonoBehaviour {
 			droppedCandy.tag = "Candy";
 			
 			// rotate and scale the fallen candy depending on its number
-			if(droppedCandy.transform.name.Contains("1") 
-				|| droppedCandy.transform.name.Contains("2") 
-				|| droppedCandy.transform.name.Contains("3") 
-				|| droppedCandy.transform.name.Contains("4")){
+			string candyNumber = Regex.Match(droppedCandy.transform.name, @"\d+").Value;
+			if(candyNumber == "1" 
+				|| candyNumber == "2" 
+				|| candyNumber == "3" 
+				|| candyNumber == "4"){
 				
 				droppedCandy.transform.Rotate(new Vector3(45,0,45));
 				droppedCandy.transform.localScale = new Vector3(0.3f,0.3f,0.3f);
 			
-			}else if(droppedCandy.transform.name.Contains("9")
-					|| droppedCandy.transform.name.Contains("10")
-					|| droppedCandy.transform.name.Contains("11")
-					|| droppedCandy.transform.name.Contains("12")){
+			}else if(candyNumber == "9"
+					|| candyNumber == "10"
+					|| candyNumber == "11"
+					|| candyNumber == "12"){
 				
 				droppedCandy.transform.Rotate(new Vector3(45,0,0));
 				droppedCandy.transform.localScale = new Vector3(0.25f,0.25f,0.25f);

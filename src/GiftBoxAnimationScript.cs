@@ -35,6 +35,10 @@ public class GiftBoxAnimationScript : MonoBehaviour {
 	
 	// When the player hits the gift box.
 	public void GetReward(){
+		// A box that is already open gives no second reward.
+		if(clicked){
+			return;
+		}
 		// Marks the box as clicked, which stops the attention shake in Update.
 		clicked = true;
 		int lifeReward = 0;
