@@ -38,12 +38,11 @@ public class DailyRewardManager : MonoBehaviour {
 				// int.Parse and bool.Parse throw if the user fields are missing or malformed.
 				int currentUserId = int.Parse(gameConfigData ["user"]["id"].Value);
 				bool isDailyBonusActive = bool.Parse(gameConfigData ["user"]["is_daily_bonus_active"].Value);
-				// The saved ad network is always overwritten with 1, whatever the server sends.
-				int adNetworkId = 1;
 				
 				userID = currentUserId;
 				showDailyBonusPopup = isDailyBonusActive;
-				adNetwork = adNetworkId;
+				// The saved ad network is always overwritten with 1, whatever the server sends.
+				adNetwork = 1;
 				
 				PlayerPrefs.SetInt(CoreData.userID, userID);
 				PlayerPrefs.SetInt(CoreData.defaultAdNetwork, adNetwork);
@@ -78,19 +77,16 @@ public class DailyRewardManager : MonoBehaviour {
 		// bool.ToString gives "False", hence ToLower.
 		string userField = "\"id\":" + id.ToString ();
 		string statusForGotReward = "\"is_daily_bonus_active\":" + gotDailyReward.ToString ().ToLower ();
-		string postData = "{" + userField + "," + statusForGotReward + "}";
-		
-		return postData;
+		return "{" + userField + "," + statusForGotReward + "}";
 	}
 	
 	private IEnumerator UpdateDailyRewardStatus (string postData) {
-		string url = dailyRewardStatusURL;
 		Dictionary<string, string> header = new Dictionary<string, string>();
 		header["Content-Type"] = "application/json";
 		UTF8Encoding encoding = new UTF8Encoding ();
 		
 		// Passing a body makes WWW send a POST with the JSON header.
-		WWW www = new WWW (url, encoding.GetBytes(postData), header);
+		WWW www = new WWW (dailyRewardStatusURL, encoding.GetBytes(postData), header);
 		
 		yield return www;
 		

@@ -144,7 +144,7 @@ public class GameManager : MonoBehaviour {
 		// text is showing.
 		if(!arcadeTutorialActive && 
 		   isGameOver==false && 
-		   (GameObject)X != null && 
+		   X != null && 
 		   X.tag == "Candy" && 
 		   blockTouchBeforeCandyInPositionForTutorial == false && 
 		   menuManager.GetComponent<MenuManager>().isGameStartTextShowing == false){
@@ -290,7 +290,7 @@ public class GameManager : MonoBehaviour {
 	}
 	// this function shows the sprinkles animation when candies are hit
 	IEnumerator ShowSprinkles(GameObject candy){
-		GameObject sprinkle = Instantiate (sprinkles, candy.transform.position, Quaternion.identity) as GameObject;
+		GameObject sprinkle = Instantiate (sprinkles, candy.transform.position, Quaternion.identity);
 		for(int i = 0; i < sprinkleSprites.Length; i++){
 			yield return new WaitForSeconds(0.025f);
 			sprinkle.GetComponent<SpriteRenderer>().sprite = sprinkleSprites[i];
@@ -301,7 +301,7 @@ public class GameManager : MonoBehaviour {
 	IEnumerator DropOneCandyAndPause(){
 		// Uses candies[8], so at least nine candy prefabs are needed. Gravity is removed after
 		// half a second so the candy stays in view.
-		GameObject candy = Instantiate (candies[8], generators[1].transform.position, Quaternion.identity) as GameObject;
+		GameObject candy = Instantiate (candies[8], generators[1].transform.position, Quaternion.identity);
 		yield return new WaitForSeconds(0.5f);
 		candy.GetComponent<Rigidbody2D>().gravityScale = 0f;
 		candy.GetComponent<Rigidbody2D>().velocity = new Vector2(0f,0f);
@@ -312,7 +312,7 @@ public class GameManager : MonoBehaviour {
 	
 	// Display a hand telling the player which direction their finger should move
 	void ShowTutorialHandTowardsCandy(GameObject candy){
-		tutorialHand = Instantiate (handPrefab, new Vector3(candy.transform.position.x + 1f, candy.transform.position.y - 0.5f, candy.transform.position.z), Quaternion.identity) as GameObject;
+		tutorialHand = Instantiate (handPrefab, new Vector3(candy.transform.position.x + 1f, candy.transform.position.y - 0.5f, candy.transform.position.z), Quaternion.identity);
 		// animate the hand
 		StartCoroutine(AnimateHand(tutorialHand));
 		// Taps are accepted only once the hand is showing.
@@ -375,7 +375,7 @@ public class GameManager : MonoBehaviour {
 			// rarely (1/6) dispense a special candy
 			if(candyToDispense == 0){
 				int candyType = Random.Range(0,3);
-				GameObject candy = Instantiate (specialCandies[candyType], generators[generatorToShoot].transform.position, Quaternion.identity) as GameObject;	
+				Instantiate (specialCandies[candyType], generators[generatorToShoot].transform.position, Quaternion.identity);	
 			}else{
 				// if we are not dispensing a special candy
 				candyToDispense = Random.Range(0,3);
@@ -383,10 +383,10 @@ public class GameManager : MonoBehaviour {
 				// likely (2/3) dispense a candy
 				if(candyToDispense <= 1){
 					int randomCandy = Random.Range(0,candies.Length);
-					GameObject candy = Instantiate (candies[randomCandy], generators[generatorToShoot].transform.position, Quaternion.identity) as GameObject;
+					Instantiate (candies[randomCandy], generators[generatorToShoot].transform.position, Quaternion.identity);
 				}else{
 					// (1/3) otherwise dispense the most lethal of the special candies, the cactus
-					GameObject candy = Instantiate (specialCandies[0], generators[generatorToShoot].transform.position, Quaternion.identity) as GameObject;
+					Instantiate (specialCandies[0], generators[generatorToShoot].transform.position, Quaternion.identity);
 				}
 			}
 		}else{
@@ -394,7 +394,7 @@ public class GameManager : MonoBehaviour {
 			
 			// just dispense random candies
 			int randomCandy = Random.Range(0,candies.Length);
-			GameObject candy = Instantiate (candies[randomCandy], generators[generatorToShoot].transform.position, Quaternion.identity) as GameObject;		
+			Instantiate (candies[randomCandy], generators[generatorToShoot].transform.position, Quaternion.identity);		
 		}
 			
 	}

@@ -41,13 +41,11 @@ public class GiftBoxAnimationScript : MonoBehaviour {
 		}
 		// Marks the box as clicked, which stops the attention shake in Update.
 		clicked = true;
-		int lifeReward = 0;
 		int scoreReward = 0;
 		// randomly choose the reward tier
 		int id = Random.Range (0,6);
 		if(id==0){
 			Debug.Log ("***LIFE***");
-			lifeReward = 1;
 			scoreReward = 0;
 			RewardText.GetComponent<UnityEngine.UI.Text>().text = "1 extra life";
 			RewardImage.GetComponent<UnityEngine.UI.Image>().sprite = Life;

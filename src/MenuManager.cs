@@ -486,7 +486,7 @@ public class MenuManager : MonoBehaviour
         if (!pauseMenuPanel.activeInHierarchy)
         {
             pauseMenuPanel.SetActive(true);
-            iTween.ScaleTo(pauseMenuPanel.transform.GetChild(0).gameObject, iTween.Hash("scale", new Vector3(1f, 1f, 1f), "time", 0.5f, "ignoretimescale", true, "oncompletetarget", gameObject, "oncomplete", "CompletePauseAction")); ;
+            iTween.ScaleTo(pauseMenuPanel.transform.GetChild(0).gameObject, iTween.Hash("scale", new Vector3(1f, 1f, 1f), "time", 0.5f, "ignoretimescale", true, "oncompletetarget", gameObject, "oncomplete", "CompletePauseAction"));
         }
         yield return null;
     }
@@ -701,7 +701,7 @@ public class MenuManager : MonoBehaviour
         if (!gameOverPanel.activeInHierarchy)
         {
             gameOverPanel.SetActive(true);
-            iTween.ScaleTo(gameOverPanel.transform.GetChild(0).gameObject, iTween.Hash("scale", new Vector3(1f, 1f, 1f), "time", 0.5f, "ignoretimescale", true, "oncompletetarget", gameObject, "oncomplete", "CompleteGameOverAction")); ;
+            iTween.ScaleTo(gameOverPanel.transform.GetChild(0).gameObject, iTween.Hash("scale", new Vector3(1f, 1f, 1f), "time", 0.5f, "ignoretimescale", true, "oncompletetarget", gameObject, "oncomplete", "CompleteGameOverAction"));
         }
     }
 
