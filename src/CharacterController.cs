@@ -11,7 +11,7 @@ public class CharacterController : MonoBehaviour {
 	private bool isHuntingAnim;
 	private bool reachedJumpPosition;
 	private bool hasCharacterSeenCandy;
-	private string characterName;
+	private string characterNumber;
 	private int characterID;
 	private Sprite originalSprite;
 	private Vector3 originalPosition;
@@ -33,8 +33,8 @@ public class CharacterController : MonoBehaviour {
 		hasCharacterSeenCandy = false;
 		// The digits in the object's name become the character ID, so the name must contain a
 		// number or int.Parse throws.
-		characterName = Regex.Match (transform.name, @"\d+").Value;
-		characterID = int.Parse (characterName);
+		characterNumber = Regex.Match (transform.name, @"\d+").Value;
+		characterID = int.Parse (characterNumber);
 		originalSprite = transform.GetComponent<SpriteRenderer> ().sprite;
 		originalPosition = transform.position;
 		StartCoroutine ("RandomlyStartHuntingAnimation");

@@ -139,13 +139,13 @@ public class GameManager : MonoBehaviour {
 	/// <summary>
 	/// Check to see if we just touched a candy, and act accordingly
 	/// </summary>
-	public void GameObjectTouched(GameObject X){
+	public void GameObjectTouched(GameObject touchedObject){
 		// Touches are ignored during either tutorial's setup, after game over, and while the start
 		// text is showing.
 		if(!arcadeTutorialActive && 
 		   isGameOver==false && 
-		   X != null && 
-		   X.tag == "Candy" && 
+		   touchedObject != null && 
+		   touchedObject.tag == "Candy" && 
 		   blockTouchBeforeCandyInPositionForTutorial == false && 
 		   menuManager.GetComponent<MenuManager>().isGameStartTextShowing == false){
 			
@@ -164,29 +164,29 @@ public class GameManager : MonoBehaviour {
 
 			// Special candies are told apart only by the start of their instance name, so prefab
 			// names must keep the SpecialCandy1/SpecialCandy2 prefixes.
-			if(X.name.StartsWith("Special")){
+			if(touchedObject.name.StartsWith("Special")){
 				// if we touched a cactus, do most things related to cactus logic (check if they have a freebie, if not, end the game)
-				if(X.name.StartsWith("SpecialCandy1")){
-					StartCoroutine(CactusCandyPressed(X));
+				if(touchedObject.name.StartsWith("SpecialCandy1")){
+					StartCoroutine(CactusCandyPressed(touchedObject));
 				}
 				// if we touched a freeze candy, do most things related to the candy's freeze effect
-				else if(X.name.StartsWith("SpecialCandy2")){
-					StartCoroutine(FreezeCandyPressed(X));
+				else if(touchedObject.name.StartsWith("SpecialCandy2")){
+					StartCoroutine(FreezeCandyPressed(touchedObject));
 				}else{
 					// if we touch a timer candy, simply slow down the timer a bit and destroy the candy
 					timer = timer * 0.5f;
 					soundManager.SendMessage("PlayEffect", SoundManager.EffectSoundType.TIMERCANDY);
-					Destroy (X);
+					Destroy (touchedObject);
 				}
 			}else{
 				// if we clicked a normal candy, play the effect and add to the total game score and update the text.
 				soundManager.SendMessage("PlayEffect", SoundManager.EffectSoundType.CANDY_HIT);
-				StartCoroutine ("ShowSprinkles", X);
+				StartCoroutine ("ShowSprinkles", touchedObject);
 				int gameScore = PlayerPrefs.GetInt(SharedData.gameScore, 0);
 				gameScore ++;
 				PlayerPrefs.SetInt(SharedData.gameScore, gameScore);
 				menuManager.SendMessage("UpdateScore");
-				Destroy (X);
+				Destroy (touchedObject);
 			}
 		}
 	}
@@ -473,7 +473,7 @@ public class GameManager : MonoBehaviour {
 			UpdateScoresData();
 			
 			// Find out which character is closest to the candy, and let them go in shock
-			int shortestCharacter = -1;
+			int closestCharacter = -1;
 		    // Uses squared distances, so a character farther than 10 units away is never chosen.
 		    // If none is within 10 units, the index stays at -1 and the lookup below fails.
 		    float shortestDistance = 100f;
@@ -482,7 +482,7 @@ public class GameManager : MonoBehaviour {
 		        Vector3 offset = droppedCandy.transform.position - characters[i].transform.position;
 		        float distance = offset.sqrMagnitude;
 		        if (shortestDistance >= distance) {
-				    shortestCharacter = i;
+				    closestCharacter = i;
 				    shortestDistance = distance;
 		        }
 		    }
@@ -490,7 +490,7 @@ public class GameManager : MonoBehaviour {
 			// stop level up dialogs
 			menuManager.GetComponent<MenuManager>().StopLevelUpTextsCoRoutine();
 			
-		    characters[shortestCharacter].SendMessage("SeenCandy",droppedCandy);
+		    characters[closestCharacter].SendMessage("SeenCandy",droppedCandy);
 
 		}else{
 			// if the player still has a reward life, hide all candies

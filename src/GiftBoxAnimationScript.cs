@@ -43,8 +43,8 @@ public class GiftBoxAnimationScript : MonoBehaviour {
 		clicked = true;
 		int scoreReward = 0;
 		// randomly choose the reward tier
-		int id = Random.Range (0,6);
-		if(id==0){
+		int rewardTier = Random.Range (0,6);
+		if(rewardTier==0){
 			Debug.Log ("***LIFE***");
 			scoreReward = 0;
 			RewardText.GetComponent<UnityEngine.UI.Text>().text = "1 extra life";
@@ -54,7 +54,7 @@ public class GiftBoxAnimationScript : MonoBehaviour {
 			DailyRewardImageInGamePlay.SetActive(true);
 			PlayerPrefs.SetInt(SharedData.rewardLife, 1);
 			PlayerPrefs.SetInt(SharedData.rewardScore,0);
-		}else if(id==1){
+		}else if(rewardTier==1){
 			Debug.Log ("***BEST SCORE***");
 			scoreReward = PlayerPrefs.GetInt(SharedData.bestScore,0);
 			RewardText.GetComponent<UnityEngine.UI.Text>().text = "Start from best score";
@@ -66,8 +66,8 @@ public class GiftBoxAnimationScript : MonoBehaviour {
 			PlayerPrefs.SetInt(SharedData.rewardScore,scoreReward);
 		}else{
 			Debug.Log ("***RANDOM***");
-			int id1 = Random.Range(0,3);
-			if(id1 == 0){
+			int scoreTier = Random.Range(0,3);
+			if(scoreTier == 0){
 				// Random.Range with int bounds excludes the upper bound, so scores are 31–50 (1/3
 				// of the time) or 10–30.
 				scoreReward = Random.Range(31,51);

@@ -967,12 +967,12 @@ public class MenuManager : MonoBehaviour
 
 
 
-    public void PlayButtonPressed(GameObject Button)
+    public void PlayButtonPressed(GameObject button)
     {
         soundManager.SendMessage("PlayEffect", SoundManager.EffectSoundType.BUTTON_PRESS);
         // Only a button whose name starts with "1.Play" selects classic mode. Any other button
         // passed in selects arcade mode.
-        if (Button.name.StartsWith("1.Play"))
+        if (button.name.StartsWith("1.Play"))
         {
             Debug.Log("..CLASSIC MODE..");
             gameManager.GetComponent<GameManager>().isArcadeMode = false;
